@@ -5,6 +5,7 @@ using System.Collections;
 using System.ComponentModel;
 using PELVARO.DataAccess;
 using PELVARO.EditAlert;
+using PELVARO.GSCommon;
 
 using System.Data.SqlClient;
 
@@ -2249,25 +2250,104 @@ namespace PELVARO.GSInfoList
 
             strObjects = new string[] { (strMainObject + "." + drwObject["shortdesc"].ToString()) };
 
-            if (strSelect[0] == "")
+            strPropertyFlag = (strSelect[0] == "") ? GetPropertyFlag("0", ref intErr) : strSelect[0];
+            SetSelectFromPropertyFlag();
+
+			strFrom[1] = (strFrom[0] == "") ? strMainObject : strFrom[0];
+
+
+			if (drwObject["Layer"].ToString() == "1")
+			{
+				object objFields = dexMain.GetSingleValue("gsp_get_associate @infoid = '" + strMainObject + "',@infoidb = '" + strObjectAssociate + "'", ref intErr);		
+
+				if (objFields == DBNull.Value || objFields.ToString() == "")
+					strAssocFields = null;
+				else
+				{
+					strAssocFields = (string) objFields;
+					strAssociateFields = strAssocFields.Split(new char[] { ',' });
+				}
+			}
+			strGroupFields = strAssociateFields; //对象的查询字符串
+			
+			string strPerToInclude = "";
+
+			if (strGroupFields != null)
+			{
+				string[] strPerToIncludeArray = (string[]) strGroupFields.Clone();
+				for (int i = 0; i < strPerToIncludeArray.Length; i++)
+					strPerToIncludeArray[i] = strMainObject + "." + strPerToIncludeArray[i];
+				strPerToInclude = String.Join(",", strPerToIncludeArray);
+			}
+			strOrderby[1] = (strOrderby[0] == "") ? GSC.JoinString(strPerToInclude, strMainObject + "." + strMainObject + "ID", ",") : strOrderby[0];
+			if (blnZC9993Delete && IsRootObject())
+				strWhere[0] = GSC.JoinString(strMainObject + ".ZC9993 = '1'", strWhere[0], " and ");
+			strWhere[1] = strWhere[0];				
+
+			return intErr;
+		}		
+
+		/// <summary>
+		/// 根据信息集及其父信息集生成原始的SQL查询语句（父信息集左连接本信息集）
+		/// </summary>
+		/// <returns></returns>
+		private int Initialize_Table_GSObjectWithParent()
+		{
+			int intErr = GetMainObject();
+			if (intErr != 0)
+				return intErr;
+
+			strPrimaryKey = drwObject["PKey"].ToString().Split(new char[] { ',' });
+			strObjects = new string[] { (strMainObject + "." + drwObject["shortdesc"].ToString()) };
+			string strParent = drwObject["ParentId1"].ToString();
+
+			strPropertyFlag = (strSelect[0] == "") ? GetPropertyFlag("1", ref intErr) : strSelect[0];
+			SetSelectFromPropertyFlag();
+
+			for (int i = 0, j = strProperties.Length; i < j; i++)
+				arlDSFields.Add(strProperties[i].Split(new char[] { ',' })[0].Split(new char[] { '.' }));
+
+			for (int i = 0; i < strPrimaryKey.Length; i++)
+			{
+				strSelect[1] = strSelect[1] + "," + Common.PER_KEY + strPrimaryKey[i] + " = " + strMainObject + "." + strPrimaryKey[i];
+				arlDSFields.Add(new string[] { "", Common.PER_KEY + strPrimaryKey[i] });
+				hstIdenticalColumn.Add(Common.PER_KEY + strPrimaryKey[i], strMainObject + strPrimaryKey[i]);
+			}
+
+			strFrom[1] = (strFrom[0] == "") ? strParent + " left join " + strMainObject + " on " + strParent + ".ZA0100 = " + strMainObject + ".ZA0100" : strFrom[0];
+			strOrderby[1] = (strOrderby[0] == "") ? strParent + "." + strParent + "ID," + strMainObject + "." + strMainObject + "ID" : strOrderby[0];
+			strWhere[1] = strWhere[0];
+
+			return intErr;
+		}
+
+		/// <summary>
+		/// 按用户组（或用户，没有时用admin）读取属性显示标志，strDSType为gs_propertyflag中的数据源类型
+		/// </summary>
+		/// <returns></returns>
+		private string GetPropertyFlag(string strDSType, ref int intErr)
+		{
+            string strFlag = "";
+            if (isGroupRight)
             {
-                string strFlag = "";
-                if (isGroupRight)
-                {
-                    strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','0','" + SqlText(strUserGroup) + "','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
-                }
-                else
-                {
-                    DataTable dbtData = dexMain.ResultDataTable("select Flag from gs_propertyflag where DataSourceType='0' and UserId='" + SqlText(strUser) + "' and FuncId='" + SqlText(strFunction) + "' and InfoId='" + SqlText(strMainObject) + "'");
-                    if (dbtData != null && dbtData.Rows.Count > 0)
-                        strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','0','" + SqlText(strUser) + "','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
-                    else
-                        strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','0','admin','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
-                }
-                strPropertyFlag = (string)dexMain.GetSingleValue(strFlag, ref intErr);
+                strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','" + strDSType + "','" + SqlText(strUserGroup) + "','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
             }
             else
-                strPropertyFlag = strSelect[0];
+            {
+                DataTable dbtData = dexMain.ResultDataTable("select Flag from gs_propertyflag where DataSourceType='" + strDSType + "' and UserId='" + SqlText(strUser) + "' and FuncId='" + SqlText(strFunction) + "' and InfoId='" + SqlText(strMainObject) + "'");
+                if (dbtData != null && dbtData.Rows.Count > 0)
+                    strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','" + strDSType + "','" + SqlText(strUser) + "','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
+                else
+                    strFlag = "gsp_get_propertyflag '" + SqlText(strMainObject) + "','" + strDSType + "','admin','" + SqlText(strFunction) + "','" + SqlText(strObjectAssociate) + "'";
+            }
+            return (string)dexMain.GetSingleValue(strFlag, ref intErr);
+		}
+
+		/// <summary>
+		/// 把不显示的字段移动到字段列表的后面，生成strSelect[1]
+		/// </summary>
+		private void SetSelectFromPropertyFlag()
+		{
             strProperties = strPropertyFlag.Split(new char[] { ';' });
 			
 			//先把不显示的字段移动到字段列表的后面
@@ -2305,8 +2385,6 @@ namespace PELVARO.GSInfoList
 			strSelect[1] = strSelect[1].Remove(strSelect[1].Length - 1, 1);
             if (!m_LoadImage)
                 strSelect[1] = strSelect[1].Replace(strMainObject + ".ZA9998", "null as ZA9998");
-
-			strFrom[1] = (strFrom[0] == "") ? strMainObject : strFrom[0];
 			
 			for(int i = 0,j = strProperties.Length;i < j;i++)
 			{
@@ -2316,37 +2394,7 @@ namespace PELVARO.GSInfoList
 				hstPropertyFlag.Add(strFields[0].Replace(".",""), strFields[1]);
 			
 			}
-
-			if (drwObject["Layer"].ToString() == "1")
-			{
-				object objFields = dexMain.GetSingleValue("gsp_get_associate @infoid = '" + strMainObject + "',@infoidb = '" + strObjectAssociate + "'", ref intErr);		
-
-				if (objFields == DBNull.Value || objFields.ToString() == "")
-					strAssocFields = null;
-				else
-				{
-					strAssocFields = (string) objFields;
-					strAssociateFields = strAssocFields.Split(new char[] { ',' });
-				}
-			}
-			strGroupFields = strAssociateFields; //对象的查询字符串
-			
-			string strPerToInclude = "";
-
-			if (strGroupFields != null)
-			{
-				string[] strPerToIncludeArray = (string[]) strGroupFields.Clone();
-				for (int i = 0; i < strPerToIncludeArray.Length; i++)
-					strPerToIncludeArray[i] = strMainObject + "." + strPerToIncludeArray[i];
-				strPerToInclude = String.Join(",", strPerToIncludeArray);
-			}
-			strOrderby[1] = (strOrderby[0] == "") ? GSC.JoinString(strPerToInclude, strMainObject + "." + strMainObject + "ID", ",") : strOrderby[0];
-			if (blnZC9993Delete && IsRootObject())
-				strWhere[0] = GSC.JoinString(strMainObject + ".ZC9993 = '1'", strWhere[0], " and ");
-			strWhere[1] = strWhere[0];				
-
-			return intErr;
-		}		
+		}
 
 		/// <summary>
 		/// 对象查询（基于对象，不考虑ZC9993）
