@@ -3648,7 +3648,7 @@ namespace PELVARO.GSInfoList
                     System.IO.Directory.CreateDirectory(dictXmlPath);
 
                 strucInfo.WriteXmlSchema(dictXmlPath + "\\" + ObjectName + "_struc.xml");
-                strucInfo.WriteXml(dictXmlPath + "\\" + ObjectName + "_Data.xml", XmlWriteMode.IgnoreSchema);
+                strucInfo.WriteXml(dictXmlPath + "\\" + ObjectName + "_data.xml", XmlWriteMode.IgnoreSchema);
             }
             catch (Exception e)
             {
