@@ -8,6 +8,7 @@
 //   `delete T from ... where`, `update T set ... from ... where`, `if [not] exists(select ...) ... else ...`,
 //   `declare @x binary(16) select @x = textptr(C) from T where W` + `updatetext T.C @x null null @p` (the
 //   column gets the value), procedure calls with or without EXEC, `select dbo.fn(...)`;
+// - a unique key is checked at the end of an update, as SQL Server does (SQLite checks it row by row);
 // - CREATE TABLE: character columns compare without case (as a CI collation does) and refuse a text
 //   longer than their declared length (varchar counts code page 936 bytes, nvarchar characters);
 // - errors carry SQL Server's numbers: 515 NULL into NOT NULL, 547 foreign key, 2601 duplicate key,
@@ -237,7 +238,7 @@ namespace PELVARO.SqlServerStandIn
 				case "delete":
 					return RunSqlite(TranslateDelete(strStatement), hstParameters);
 				case "update":
-					return RunSqlite(TranslateUpdate(strStatement), hstParameters);
+					return RunUpdate(TranslateUpdate(strStatement), hstParameters);
 				case "create":
 					return RunSqlite(TranslateCreate(strStatement), hstParameters);
 				default:
@@ -247,6 +248,45 @@ namespace PELVARO.SqlServerStandIn
 						return new StatementResult { Set = RunProcedure(strWord, new ProcArgs(ParseArguments(strArgs)), new Dictionary<string, object>()) };
 					}
 					return RunSqlite(strStatement, hstParameters);
+			}
+		}
+
+		/// <summary>
+		/// SQLite checks a unique key row by row, SQL Server at the end of the statement: where an update
+		/// collides with a row that it moves too (AA04ID = AA04ID + 100), its rows are taken out, updated
+		/// aside and put back, so that only the final state is checked.
+		/// </summary>
+		private StatementResult RunUpdate(string strUpdate, IDictionary<string, object> hstParameters)
+		{
+			RunSqlite("savepoint gs_update", null);
+			try
+			{
+				StatementResult stmResult = RunSqlite(strUpdate, hstParameters);
+				RunSqlite("release gs_update", null);
+				return stmResult;
+			}
+			catch (SqlServerError e) when (e.Number == 2601)
+			{
+				RunSqlite("rollback to gs_update", null);
+				RunSqlite("release gs_update", null);
+			}
+			Match mchSet = Regex.Match(strUpdate, @"^update\s+(\w+)\s+set\s", RegexOptions.IgnoreCase);
+			string strTable = mchSet.Groups[1].Value;
+			int intWhere = TopLevelIndex(strUpdate, "where");
+			string strSet = intWhere < 0 ? strUpdate.Substring(mchSet.Length) : strUpdate.Substring(mchSet.Length, intWhere - mchSet.Length);
+			string strWhere = intWhere < 0 ? "" : " " + strUpdate.Substring(intWhere);
+			string strColumns = string.Join(",", RunSqlite("pragma table_info(" + strTable + ")", null).Set.Rows.Select(r => r[1]));
+			RunSqlite("pragma defer_foreign_keys = on", null);
+			RunSqlite("create temp table gs_moved as select rowid as gs_rowid, * from " + strTable + strWhere, hstParameters);
+			try
+			{
+				RunSqlite("update gs_moved set " + strSet, hstParameters);
+				RunSqlite("delete from " + strTable + " where rowid in (select gs_rowid from gs_moved)", null);
+				return RunSqlite("insert into " + strTable + "(rowid," + strColumns + ") select gs_rowid," + strColumns + " from gs_moved", null);
+			}
+			finally
+			{
+				RunSqlite("drop table gs_moved", null);
 			}
 		}
 
