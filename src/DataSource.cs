@@ -2207,7 +2207,7 @@ namespace PELVARO.GSInfoList
             if (intErr > 0)					//提前的返回数据
                 return intErr;
 
-            if (dstMain != DataSourceType.GSObjectWithParent && dstMain != DataSourceType.GSCustomQuery && strPrimaryKey != null)
+            if (dstMain != DataSourceType.GSObjectWithParent && dstMain != DataSourceType.GSQuery && dstMain != DataSourceType.GSCustomQuery && strPrimaryKey != null)
             {
                 string[] strTemp;
                 for (int i = 0; i < strPrimaryKey.Length; i++)
@@ -2254,7 +2254,6 @@ namespace PELVARO.GSInfoList
             SetSelectFromPropertyFlag();
 
 			strFrom[1] = (strFrom[0] == "") ? strMainObject : strFrom[0];
-
 
 			if (drwObject["Layer"].ToString() == "1")
 			{

@@ -34,10 +34,12 @@ namespace PELVARO.GSInfoList.Tests
 					d.gsDS_Where = "AA04.AA0405 = '21'";
 					d.gsDS_Orderby = "AA04.AA0401";
 					d.mTopCount = 1;
+					d.PrimaryKey = new[] { "ZA0100", "AA04ID" };
 				});
-				Assert.Equal(new[] { "AA01ZA0101", "AA04AA0401", "AA04AA0405" }, Columns(dsMain));
+				Assert.Equal(new[] { "AA01ZA0101", "AA04AA0401", "AA04AA0405", "ZMFZYKEYZA0100", "ZMFZYKEYAA04ID" }, Columns(dsMain));
+				Assert.Equal(new[] { "0001", "100" }, dsMain.GetRowsKeys(1, 1)[0]);
 				Assert.Equal(new[] { "姓名", "学校", "学历" }, OpenTests.Captions(dsMain));
-				Assert.Equal(new object[] { "张三", "北京大学", "大学本科" }, OpenTests.Rows(dsMain).Single());
+				Assert.Equal(new object[] { "张三", "北京大学", "大学本科" }, OpenTests.Rows(dsMain).Single().Take(3));
 				Assert.Equal(2, dsMain.GetActualRowCount());
 
 				dsMain = gsDatabase.Open(DataSourceType.Query, "", d => d.gsDSSQL = "select ZA0100, ZA0101 from AA01 where AA0107 = '1' order by ZA0100");
