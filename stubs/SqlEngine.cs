@@ -85,15 +85,30 @@ namespace PELVARO.SqlServerStandIn
 		/// </summary>
 		public List<StatementResult> ExecuteBatch(string strSQL, IDictionary<string, object> hstParameters)
 		{
+			return InTransaction(() => SplitBatch(strSQL).Select(s => ExecuteStatement(s, hstParameters)).ToList());
+		}
+
+		/// <summary>
+		/// Calls a procedure by name with (name or null, value) arguments; output values go into hstOutputs.
+		/// </summary>
+		public List<StatementResult> CallProcedure(string strName, List<KeyValuePair<string, object>> lstArgs, IDictionary<string, object> hstOutputs)
+		{
+			return InTransaction(() => new List<StatementResult> { new StatementResult { Set = RunProcedure(strName, new ProcArgs(lstArgs), hstOutputs) } });
+		}
+
+		/// <summary>
+		/// One request at a time, in one transaction, rolled back when it fails.
+		/// </summary>
+		private List<StatementResult> InTransaction(Func<List<StatementResult>> fncRun)
+		{
 			lock (Lock)
 			{
-				List<StatementResult> lstResults = new List<StatementResult>();
 				sqlTransaction = sqlConnection.BeginTransaction();
 				try
 				{
-					foreach (string strStatement in SplitBatch(strSQL))
-						lstResults.Add(ExecuteStatement(strStatement, hstParameters));
+					List<StatementResult> lstResults = fncRun();
 					sqlTransaction.Commit();
+					return lstResults;
 				}
 				catch
 				{
@@ -104,33 +119,6 @@ namespace PELVARO.SqlServerStandIn
 				{
 					sqlTransaction = null;
 					hstTextPointers.Clear();
-				}
-				return lstResults;
-			}
-		}
-
-		/// <summary>
-		/// Calls a procedure by name with (name or null, value) arguments; output values go into hstOutputs.
-		/// </summary>
-		public List<StatementResult> CallProcedure(string strName, List<KeyValuePair<string, object>> lstArgs, IDictionary<string, object> hstOutputs)
-		{
-			lock (Lock)
-			{
-				sqlTransaction = sqlConnection.BeginTransaction();
-				try
-				{
-					ResultSet rstResult = RunProcedure(strName, new ProcArgs(lstArgs), hstOutputs);
-					sqlTransaction.Commit();
-					return new List<StatementResult> { new StatementResult { Set = rstResult } };
-				}
-				catch
-				{
-					sqlTransaction.Rollback();
-					throw;
-				}
-				finally
-				{
-					sqlTransaction = null;
 				}
 			}
 		}

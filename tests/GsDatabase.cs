@@ -34,6 +34,17 @@ namespace PELVARO.GSInfoList.Tests
 		/// </summary>
 		public DataSource Open(DataSourceType dstType, string strSet, Action<DataSource> actSettings = null)
 		{
+			DataSource dsMain = Prepare(dstType, strSet, actSettings);
+			Assert.Equal(0, dsMain.Initialize());
+			Assert.Equal(0, dsMain.SetDSDepProp());
+			return dsMain;
+		}
+
+		/// <summary>
+		/// ClearAll and the settings of user u1 (group G01, function F01, module M01), before Initialize.
+		/// </summary>
+		public DataSource Prepare(DataSourceType dstType, string strSet, Action<DataSource> actSettings = null)
+		{
 			DataSource dsMain = new DataSource();
 			dsMain.ClearAll();
 			dsMain.ConnInfo = ConnInfo;
@@ -44,8 +55,6 @@ namespace PELVARO.GSInfoList.Tests
 			dsMain.gsFunction = "F01";
 			dsMain.ModuleCode = "M01";
 			actSettings?.Invoke(dsMain);
-			Assert.Equal(0, dsMain.Initialize());
-			Assert.Equal(0, dsMain.SetDSDepProp());
 			return dsMain;
 		}
 

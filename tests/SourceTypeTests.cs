@@ -58,14 +58,7 @@ namespace PELVARO.GSInfoList.Tests
 				Assert.Equal(new[] { "学校", "学历" }, OpenTests.Captions(dsMain));
 				Assert.Equal(new object[] { "北京大学", "清华大学", "复旦大学" }, OpenTests.Rows(dsMain).Select(r => r[0]));
 
-				dsMain = new DataSource();
-				dsMain.ClearAll();
-				dsMain.ConnInfo = gsDatabase.ConnInfo;
-				dsMain.SourceType = DataSourceType.GSCustomQuery;
-				dsMain.gsUser = "u1";
-				dsMain.gsFunction = "F01";
-				dsMain.gsDataSourceName = "没有的集";
-				Assert.Equal(77977825, dsMain.Initialize());
+				Assert.Equal(77977825, gsDatabase.Prepare(DataSourceType.GSCustomQuery, "", d => d.gsDataSourceName = "没有的集").Initialize());
 				Assert.Equal("自定义名“没有的集”不存在！", GSC.gsSysErrMessage);
 			}
 		}
