@@ -96,7 +96,7 @@ namespace PELVARO.DataAccess
 			catch (SqlException SQLex)
 			{
 				strErrorMessage = SQLex.Message;
-				return SQLex.Number;
+				return SQLex.Number == 0 ? -1 : SQLex.Number;
 			}
 			catch (Exception ex)
 			{

@@ -354,6 +354,7 @@ namespace PELVARO.GSInfoList
             }
             else
                 dtbSchema = ReturnDataTable(strDSSQLString,out intError);
+			if (intError != 0) return intError;
 
 			intActualRowCount = dtbSchema.Rows.Count;
 
