@@ -696,7 +696,18 @@ namespace PELVARO.GSInfoList
 				}
 			}
 			else
+			{
 				dtbSchema.Rows.RemoveAt(IntNo);
+				//新增行的行号从1开始，删除其在hash中保存的数据并恢复后面各行的行号
+				object objKey = GetSortedNewAddRows()[IntNo + 1];
+				if (objKey != null)
+				{
+					msolAddData.Remove(objKey);
+					msolAddRows.Remove(objKey);
+					msolAddInexistentRow.Remove(objKey);
+					UpdateAddRows(IntNo + 1, -1);
+				}
+			}
 		}
         /// <summary>
         /// 删除新插入的行

@@ -55,6 +55,23 @@ namespace PELVARO.GSInfoList.Tests
 		}
 
 		[Fact]
+		public void RemoveNewRowUndoesItsInsertSoLaterEditsAreSaved()
+		{
+			using (GsDatabase gsDatabase = new GsDatabase())
+			{
+				DataSource dsMain = gsDatabase.Open(DataSourceType.GSObject, "AA04");
+				dsMain.Delete(1);
+				dsMain.Insert(1);
+				dsMain.RemoveNewRow(0);
+				dsMain.ModifyData(3, dsMain.ListColumns["AA0401"].ListIndex, "复旦大学医学院");
+				Assert.Equal(3, dsMain.GetActualRowCount());
+				Assert.True(dsMain.ContainsDeleted(2));
+				Assert.Equal(0, dsMain.Save(false));
+				Assert.Equal(new object[] { "北京大学", "复旦大学医学院" }, gsDatabase.Query("select AA0401 from AA04 order by ZA0100").Rows.Cast<DataRow>().Select(r => r[0]));
+			}
+		}
+
+		[Fact]
 		public void ARowWithoutItsKeyIsNotSavedAndAPhotoIsSavedByteForByte()
 		{
 			using (GsDatabase gsDatabase = new GsDatabase())
