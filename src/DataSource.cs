@@ -3654,12 +3654,12 @@ namespace PELVARO.GSInfoList
                 strucInfo.DataSetName = "主对象 " + ObjectName;
                 strucInfo.Tables.Add(dataInfo);
 
-                string dictXmlPath = m_ApplicationPath + "\\XmlData";
+                string dictXmlPath = m_ApplicationPath + "/XmlData";
                 if (!System.IO.Directory.Exists(dictXmlPath))
                     System.IO.Directory.CreateDirectory(dictXmlPath);
 
-                strucInfo.WriteXmlSchema(dictXmlPath + "\\" + ObjectName + "_struc.xml");
-                strucInfo.WriteXml(dictXmlPath + "\\" + ObjectName + "_data.xml", XmlWriteMode.IgnoreSchema);
+                strucInfo.WriteXmlSchema(dictXmlPath + "/" + ObjectName + "_struc.xml");
+                strucInfo.WriteXml(dictXmlPath + "/" + ObjectName + "_data.xml", XmlWriteMode.IgnoreSchema);
             }
             catch (Exception e)
             {
@@ -3669,14 +3669,14 @@ namespace PELVARO.GSInfoList
 
         private DataTable ReadXml(string ObjectName)
         {
-            string xmlPath = m_ApplicationPath + "\\XmlData";
+            string xmlPath = m_ApplicationPath + "/XmlData";
             try
             {
-                if (!System.IO.File.Exists(xmlPath + "\\" + ObjectName + "_data.xml"))
+                if (!System.IO.File.Exists(xmlPath + "/" + ObjectName + "_data.xml"))
                     WriteXml(ObjectName, "1=1");
                 DataSet strucInfo = new DataSet();
-                strucInfo.ReadXmlSchema(xmlPath + "\\" + ObjectName + "_struc.xml");
-                strucInfo.ReadXml(xmlPath + "\\" + ObjectName + "_data.xml");
+                strucInfo.ReadXmlSchema(xmlPath + "/" + ObjectName + "_struc.xml");
+                strucInfo.ReadXml(xmlPath + "/" + ObjectName + "_data.xml");
                 DataTable dataInfo = strucInfo.Tables[0].Copy();
                 return dataInfo;
             }
@@ -3691,7 +3691,7 @@ namespace PELVARO.GSInfoList
         {
             try
             {
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(m_ApplicationPath + "\\XmlData\\create.txt", false);
+                System.IO.StreamWriter sw = new System.IO.StreamWriter(m_ApplicationPath + "/XmlData/create.txt", false);
                 sw.WriteLine(newTime);
                 sw.Close();
             }
@@ -3707,9 +3707,9 @@ namespace PELVARO.GSInfoList
             DataTable dbtTime = dexMain.ResultDataTable("select paramvalue  from gs_areaparameter where paramname='DictModifyTime'");
             if (dbtTime.Rows.Count > 0)
                 oldTime = dbtTime.Rows[0][0].ToString();
-            if (System.IO.File.Exists(m_ApplicationPath + "\\XmlData\\create.txt"))
+            if (System.IO.File.Exists(m_ApplicationPath + "/XmlData/create.txt"))
             {
-                System.IO.StreamReader file = System.IO.File.OpenText(m_ApplicationPath + "\\XmlData\\create.txt");
+                System.IO.StreamReader file = System.IO.File.OpenText(m_ApplicationPath + "/XmlData/create.txt");
                 newTime = file.ReadLine();
                 file.Close();
             }

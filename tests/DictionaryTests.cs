@@ -38,6 +38,7 @@ namespace PELVARO.GSInfoList.Tests
 					DataSource dsMain = gsDatabase.Open(DataSourceType.GSObject, "AA01", d => { d.gsUseXmlData = true; d.gsApplicationPath = Path.Combine(strTemp, "app"); });
 					int intGender = dsMain.ListColumns["AA0107"].Index;
 					Assert.Equal("男", OpenTests.Rows(dsMain)[0][intGender]);
+					Assert.True(File.Exists(Path.Combine(strTemp, "app", "XmlData", "gs_dictitem_data.xml")));
 
 					gsDatabase.Query("update gs_dictitem set description = '男性' where dictid = 'AX' and dictvalue = '1'");
 					Assert.Equal(0, dsMain.SetDSDepProp());
