@@ -88,11 +88,11 @@ namespace PELVARO.GSInfoList
 			dtcTmp.intIndex = arlMain.Count;
 			dtcTmp.intListIndex = dtcTmp.intIndex+1;		// 列表序号从1开始
 
+			// Hashtable.Add throws on a repeated table+column key, before the column goes into
+			// arlMain.
+			hstMain.Add(strTable+strColumnName,dtcTmp);
 			// 列名收录
 			arlMain.Add(dtcTmp);
-			// Hashtable.Add throws on a repeated table+column key. The column is already in
-			// arlMain by then.
-			hstMain.Add(strTable+strColumnName,dtcTmp);
 			// When two tables share a plain column name, only the first one added can be found by
 			// that plain name.
 			if(!hstSimple.ContainsKey(strColumnName))

@@ -24,6 +24,10 @@ namespace PELVARO.GSInfoList.Tests
 
 				dsMain = gsDatabase.Open(DataSourceType.GSObject, "AA01");
 				Assert.Equal(new object[] { "男", "总公司", "财务部" }, new[] { OpenTests.Rows(dsMain)[0][2], OpenTests.Rows(dsMain)[0][3], OpenTests.Rows(dsMain)[1][4] });
+
+				gsDatabase.Query("update gs_property set dictid = '' where infofield = 'AB0111'");
+				dsMain = gsDatabase.Open(DataSourceType.GSObject, "AA01");
+				Assert.Equal("001002", OpenTests.Rows(dsMain)[1][4]);
 			}
 		}
 

@@ -17,6 +17,7 @@ namespace PELVARO.GSInfoList.Tests
 				dsMain.ModifyData(2, intName, "李四光");
 				Assert.Equal("李四光", dsMain.GetModifiedData(intName, 2));
 				Assert.Equal("李四", dsMain.GetOriginData(intName, 2));
+				Assert.Equal(new object[] { "李四光", "王五" }, dsMain.GetModifiedData(new[] { intName }, 2, 5).Take(2).Select(r => r[0]));
 				Assert.Equal(200, dsMain.GetOriginData(dsMain.ListColumns["AA01ID"].ListIndex, 2));
 				Assert.Equal(new[] { "0002", "0003" }, dsMain.GetRowsKeys(2, 2).Select(k => k[0]));
 				Assert.Equal("李四", dsMain.GetNameString(dsMain.FindRows("AA0107 = '2'").Single()));

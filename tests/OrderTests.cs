@@ -28,6 +28,9 @@ namespace PELVARO.GSInfoList.Tests
 
 				dsMain = gsDatabase.Open(DataSourceType.GSObject, "AA04", d => d.CurrectRecord = true);
 				Assert.Equal(new object[] { "复旦大学", "清华大学" }, OpenTests.Rows(dsMain).Select(r => r[0]));
+				dsMain.AppendFilter("AA04.ZA0100 = '0001'");
+				Assert.Equal(0, dsMain.OpenDataSource());
+				Assert.Equal(new object[] { "清华大学" }, OpenTests.Rows(dsMain).Select(r => r[0]));
 			}
 		}
 
