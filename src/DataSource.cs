@@ -177,8 +177,8 @@ namespace PELVARO.GSInfoList
 			}
 			catch (Exception e)
 			{
-				string estr = e.Message;
-				return intError;
+				GSC.gsSysErrMessage = e.Message;
+				return -1;
 			}
 		}
 		//数据源的清除
@@ -382,7 +382,7 @@ namespace PELVARO.GSInfoList
         /// <param name="strFilter"></param>
 		public void AppendFilter(string strFilter)
 		{
-			strWhere[2] = GSC.JoinString(strWhere[1], strFilter, " and ");
+			strWhere[2] = GSC.JoinString(strWhere[2], strFilter, " and ");
         }
         /// <summary>
         /// 对from附加条件
@@ -610,7 +610,7 @@ namespace PELVARO.GSInfoList
 			}
 			catch(Exception e)
 			{
-				string str=e.Message;
+				SetErrMessage(e.Message);
 			}
 		}
         /// <summary>
@@ -935,7 +935,7 @@ namespace PELVARO.GSInfoList
             object[][] objSelect = new object[intRowCount][];
             object[][] objData = LocalModifiedDataSource(intRow, intRowCount);
 
-            for (int i = 0; i < intRowCount; i++)
+            for (int i = 0; i < objData.Length; i++)
             {
                 objSelect[i] = new object[intCol.Length];
                 for (int j = 0; j < intCol.Length; j++)
@@ -2085,7 +2085,7 @@ namespace PELVARO.GSInfoList
                                     objTemp = objTemp.ToString();
                                 if (objTemp is string)
                                 {
-                                    if (!solCode.ContainsKey(objTemp) && objTemp.ToString().Trim() != "")
+                                    if (solCode != null && !solCode.ContainsKey(objTemp) && objTemp.ToString().Trim() != "")
                                         AddOtherCode(solCode, objTemp, gdsMain[i].DictRef);
                                     if (blnOriginalCode || solCode == null)
                                         objResult[j, i] = objTemp;
@@ -3787,7 +3787,7 @@ namespace PELVARO.GSInfoList
             SortedList Temp = new SortedList();
             for (int i = 0; i < msolAddRows.Count; i++)
             {
-                iRow = short.Parse(msolAddRows.GetByIndex(i).ToString());
+                iRow = int.Parse(msolAddRows.GetByIndex(i).ToString());
                 if (iRow >= intRow && iRow <= iLastRow)
                     Temp.Add(msolAddRows.GetByIndex(i), msolAddRows.GetKey(i));
             }
@@ -3799,7 +3799,7 @@ namespace PELVARO.GSInfoList
             if (msolAddRows != null)
                 for (int i = 0; i < msolAddRows.Count; i++)
                 {
-                    int iRow = short.Parse(msolAddRows.GetByIndex(i).ToString());
+                    int iRow = int.Parse(msolAddRows.GetByIndex(i).ToString());
                     if (iRow >= intRow)
                         msolAddRows.SetByIndex(i, iRow + intVal);
                 }
@@ -3828,7 +3828,7 @@ namespace PELVARO.GSInfoList
             {
                 for (int i = 0; i < msolAddRows.Count; i++)
                 {
-                    int iRow = short.Parse(msolAddRows.GetByIndex(i).ToString());
+                    int iRow = int.Parse(msolAddRows.GetByIndex(i).ToString());
                     if (iRow < intRow)
                         iNewAddCount++;
                 }
