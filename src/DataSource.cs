@@ -690,9 +690,8 @@ namespace PELVARO.GSInfoList
 
                     UpdateAddRows(iCurrentRow, -1);
 				}
-				catch(Exception e)
+				catch
 				{
-					string s = e.Message;
 				}
 			}
 			else
@@ -754,9 +753,8 @@ namespace PELVARO.GSInfoList
                 if (dtbSchema != null)
                     dtbSchema.RejectChanges();
             }
-            catch (Exception e)
+            catch
             {
-                string str = e.Message;
             }
         }
         #region 特殊方法
@@ -849,9 +847,8 @@ namespace PELVARO.GSInfoList
                     return false; //根本没有修改的数据
             }
 
-            catch (Exception e)
+            catch
             {
-                string str = e.Message;
                 return false;
             }
         }
@@ -1170,8 +1167,8 @@ namespace PELVARO.GSInfoList
         /// <returns></returns>
         public DataTable GetFindRows(string Filter)
         {
-            DataTable dbtRows = new DataTable();
-            int Error=GetPageData(0, Filter, out dbtRows);
+            DataTable dbtRows;
+            GetPageData(0, Filter, out dbtRows);
             return dbtRows;
         }
         
@@ -1388,8 +1385,7 @@ namespace PELVARO.GSInfoList
 
         public void gsDragDropRow(string[] strDragKeys, string[] strDropKeys)
         {
-            object objDropIndexValue = 100 * 2 + 22;
-            int intDropIndexValue = (int)objDropIndexValue;
+            int intDropIndexValue = 100 * 2 + 22;
             string strPrimaryKeyString = "";
             if (strDragKeys != null)
             {
@@ -2221,11 +2217,9 @@ namespace PELVARO.GSInfoList
 
             if (dstMain != DataSourceType.GSObjectWithParent && dstMain != DataSourceType.GSQuery && dstMain != DataSourceType.GSCustomQuery && strPrimaryKey != null)
             {
-                string[] strTemp;
                 for (int i = 0; i < strPrimaryKey.Length; i++)
                 {
-                    strTemp = strSelect;
-                    strSelect[1] = strTemp[1] + "," + Common.PER_KEY + strPrimaryKey[i] + " = " + strMainObject + "." + strPrimaryKey[i];
+                    strSelect[1] = strSelect[1] + "," + Common.PER_KEY + strPrimaryKey[i] + " = " + strMainObject + "." + strPrimaryKey[i];
                 }
             }
             strAssociateField = "" + dexMain.GetSingleValue("select dbo.associate_propertyset('" + SqlText(strMainObject) + "','" + SqlText(strObjectAssociate) + "',1)", ref intErr);
@@ -2401,7 +2395,6 @@ namespace PELVARO.GSInfoList
 			{
                 string[] strFields = strProperties[i].Split(new char[] { ',' });
 				//strFields[0]是对象名+对象属性， strFields[1]是标志					
-				string[] strField = strFields[0].Split(new char[] { '.' }); //分隔props 对象与属性
 				hstPropertyFlag.Add(strFields[0].Replace(".",""), strFields[1]);
 			
 			}
@@ -2531,11 +2524,10 @@ namespace PELVARO.GSInfoList
 		/// <returns></returns>
 		private int Initialize_Table_GSQuery()
 		{
-			int intCIndex = 0, intPIndex = 0;
+			int intPIndex = 0;
 			
 			int intErr=0;
 
-			string[] strTables;
 			string[] strField;
 
 			
@@ -2698,7 +2690,6 @@ namespace PELVARO.GSInfoList
 						string strCondition = drwField["Condition"].ToString();
 						if (strCondition.StartsWith("1,"))
 						{
-							string strCondition1 = strCondition.Substring(2);
 							gdsMain[i].Condition = strCondition.Substring(2);
 						}
 						else if (strCondition.StartsWith("2,"))
@@ -2788,9 +2779,8 @@ namespace PELVARO.GSInfoList
 		
 				return intErr;
 			}
-			catch(Exception e)
+			catch
 			{
-				string s = e.Message;
 				return -1;
 			}
 		}
@@ -2810,9 +2800,8 @@ namespace PELVARO.GSInfoList
                     mUserGroupFieldRight.Add(dbtTemp.Rows[i]["XE0502"].ToString(), dbtTemp.Rows[i]["XE0503"].ToString());
 
             }
-            catch (Exception e)
+            catch
             {
-                string strTempError = e.Message;
             }
         }
 
@@ -2850,9 +2839,8 @@ namespace PELVARO.GSInfoList
 
                 }
             }
-            catch (Exception e)
+            catch
             {
-                string strTempError = e.Message;
             }
         }
         /// <summary>
@@ -3661,9 +3649,8 @@ namespace PELVARO.GSInfoList
                 strucInfo.WriteXmlSchema(dictXmlPath + "/" + ObjectName + "_struc.xml");
                 strucInfo.WriteXml(dictXmlPath + "/" + ObjectName + "_data.xml", XmlWriteMode.IgnoreSchema);
             }
-            catch (Exception e)
+            catch
             {
-                string estr= e.Message;
             }
         }
 
