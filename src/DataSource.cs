@@ -2668,8 +2668,8 @@ namespace PELVARO.GSInfoList
 				for (int i = 0, j = gdsMain.gsCount;i < j; i++)
 				{  
 					gdsMain[i].ColumnNameInTable=dtbSchema.Columns[i].ColumnName;
-                    string strUpdate = "infoid = '" + gdsMain[i].Table + "' and infofield='" + gdsMain[i].ColumnName + "'";
-                    drwData = InfoField.Select(strUpdate, null, DataViewRowState.CurrentRows);
+                    string strFilter = "infoid = '" + gdsMain[i].Table + "' and infofield='" + gdsMain[i].ColumnName + "'";
+                    drwData = InfoField.Select(strFilter, null, DataViewRowState.CurrentRows);
                     if (drwData.Length > 0) 
 					{ 
 						drwField = drwData[0];
@@ -2726,9 +2726,9 @@ namespace PELVARO.GSInfoList
 					} 
 					if (hstIdenticalColumn != null)
                     {
-                        string reailDesc = gdsMain[i].Table + gdsMain[i].ColumnName;
-                        if (hstIdenticalColumn.ContainsKey(reailDesc))
-							gdsMain[i].Identical = gdsMain[(string)hstIdenticalColumn[reailDesc]].ListIndex;
+                        string strFullName = gdsMain[i].Table + gdsMain[i].ColumnName;
+                        if (hstIdenticalColumn.ContainsKey(strFullName))
+							gdsMain[i].Identical = gdsMain[(string)hstIdenticalColumn[strFullName]].ListIndex;
 					}
 					SetFieldRightbyUserGroup(gdsMain[i]);
 				}			
@@ -2750,8 +2750,8 @@ namespace PELVARO.GSInfoList
 					strDependent="";
 					if (gdsMain[i].Table == strMainObject)
 					{
-                        string strUpdate = "infoid = '" + strMainObject + "' and restrictionexplain like '%"+ gdsMain[i].ColumnName + "%'";
-                        drwData = InfoField.Select(strUpdate, null, DataViewRowState.CurrentRows);
+                        string strFilter = "infoid = '" + strMainObject + "' and restrictionexplain like '%"+ gdsMain[i].ColumnName + "%'";
+                        drwData = InfoField.Select(strFilter, null, DataViewRowState.CurrentRows);
                         for (intColumn = 0; intColumn < drwData.Length; intColumn ++ )
 							strDependent = GSC.JoinString(strDependent, drwData[intColumn]["infofield"].ToString(), ",");
 						}
@@ -3173,9 +3173,9 @@ namespace PELVARO.GSInfoList
 		
 		private string UpdataCurrentRecordset(DataRow r)
 		{
-			string CurSort=SqlText(r[gdsMain[strMainObject+"ZA0100"].Index]);
-            string strUpdate = "update " + strMainObject + " set ZC9993 = 0 where ZA0100 = '" + CurSort + "' and ZC9993 = 1;";
-            strUpdate = strUpdate + "update " + strMainObject + " set ZC9993 = 1 where ZA0100 = '" + CurSort + "' and " + strMainObject + "ID =(select max(" + strMainObject + "ID) from " + strMainObject + " where ZA0100 = '" + CurSort + "');";
+			string strZA0100=SqlText(r[gdsMain[strMainObject+"ZA0100"].Index]);
+            string strUpdate = "update " + strMainObject + " set ZC9993 = 0 where ZA0100 = '" + strZA0100 + "' and ZC9993 = 1;";
+            strUpdate = strUpdate + "update " + strMainObject + " set ZC9993 = 1 where ZA0100 = '" + strZA0100 + "' and " + strMainObject + "ID =(select max(" + strMainObject + "ID) from " + strMainObject + " where ZA0100 = '" + strZA0100 + "');";
 			return strUpdate;
 		}
 
